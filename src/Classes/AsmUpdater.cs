@@ -1,0 +1,68 @@
+using System;
+using System.Net;
+using System.Windows;
+using System.Xml;
+using AnimeStartMenu.Debug;
+
+namespace AnimeStartMenu.Classes
+{
+    public class AsmUpdater
+    {
+        public WebClient   Client;
+        private Version _netVersion;
+        private string  _updateUrl;
+        private string  _realeseDate;
+        private string  _realeseNotes;
+        private bool    _isCheckOk;
+
+        private enum UpdateStatesEnum { None = 0, Normal = 1, Important }
+
+        public string  XmlUrl       { get { return @"http://updates.example/update.xml"; } }
+        public Version NetVersion   { get { return _netVersion; }   set { _netVersion = value; } }
+        public string  UpdateUrl    { get { return _updateUrl; }    set { _updateUrl = value; } }
+        public string  RealeseDate  { get { return _realeseDate; }  set { _realeseDate = value; } }
+        public string  RealeseNotes { get { return _realeseNotes; } set { _realeseNotes = value; } }
+        public bool    IsCheckOk    { get { return _isCheckOk; }    private set { _isCheckOk = value; } }
+
+        public void CheckAsync()
+        {
+            using (Client = new WebClient())
+            {
+                Client.OpenReadCompleted += (sender, args) =>
+                {
+                    if (args.Error != null)
+                    {
+                        AsmDebug.Log(args.Error);
+                        return;
+                    }
+                    var xmd = new XmlDocument();
+                    xmd.XmlResolver = null;
+                    xmd.Load(args.Result);
+                    var root = xmd.SelectSingleNode("Update");
+                    if (root == null)
+                    {
+                        AsmDebug.Log("AsmUpdater:root == null");
+                        return;
+                    }
+                    var version = root.SelectSingleNode("Version");
+                    if (version != null)
+                        this.NetVersion = new Version(version.InnerText);
+
+                    var realeseDate = root.SelectSingleNode("RealeseDate");
+                    if (realeseDate != null)
+                        this.RealeseDate = realeseDate.InnerText;
+
+                    var realeseUrl = root.SelectSingleNode("Url");
+                    if (realeseUrl != null)
+                        this.UpdateUrl = realeseUrl.InnerText;
+
+                    var realeseNotes = root.SelectSingleNode("RealeseNotes");
+                    if (realeseNotes != null)
+                        this.RealeseNotes = realeseNotes.InnerText;
+                    this.IsCheckOk = true;
+                };
+                Client.OpenReadAsync(new Uri(XmlUrl, UriKind.RelativeOrAbsolute));
+            }
+        }
+    }
+}
