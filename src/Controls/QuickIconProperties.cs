@@ -3,6 +3,7 @@ namespace AnimeStartMenu.Controls
     using Microsoft.WindowsAPICodePack.Shell;
 
 
+    [System.Serializable]
     public class QuickIconProperties
     {
         public string TargetPath { get; set; }
