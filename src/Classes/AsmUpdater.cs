@@ -17,7 +17,7 @@ namespace AnimeStartMenu.Classes
 
         private enum UpdateStatesEnum { None = 0, Normal = 1, Important }
 
-        public string  XmlUrl       { get { return @"http://updates.example/update.xml"; } }
+        public string  XmlUrl       { get { return Environment.GetEnvironmentVariable("UPDATE_XML_URL") ?? @"http://updates.example/update.xml"; } }
         public Version NetVersion   { get { return _netVersion; }   set { _netVersion = value; } }
         public string  UpdateUrl    { get { return _updateUrl; }    set { _updateUrl = value; } }
         public string  RealeseDate  { get { return _realeseDate; }  set { _realeseDate = value; } }

@@ -10,7 +10,6 @@ using System.Xml;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using AnimeStartMenu.Classes;
-using AnimeStartMenu.Classes.Language;
 using AnimeStartMenu.Debug;
 using Microsoft.Win32;
 using AnimeStartMenu.Controls;
@@ -85,6 +84,7 @@ namespace AnimeStartMenu.Wpf
             LaguageComboBox.SelectionChanged += delegate(object sender, SelectionChangedEventArgs args)
                                           {
                                               LaguageNeedRestartTextBlock.Text = ((ComboBoxItem) LaguageComboBox.SelectedItem).Meaasge;
+                                              App.Settings.Language = ((ComboBoxItem) LaguageComboBox.SelectedItem).FileName;
                                           };
         }
 
