@@ -17,6 +17,7 @@ namespace AnimeStartMenu.Classes
     {
         private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".bmp", ".gif" };
 
+        // 供 XmlSerializer 从 Setting.xml 读回
         private Skin()
         {
         }
