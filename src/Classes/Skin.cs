@@ -50,12 +50,13 @@ namespace AnimeStartMenu.Classes
             try
             {
                 if (!Directory.Exists(SkinDir)) return;
-                foreach (var file in Directory.GetFiles(SkinDir).Where(f => ImageExtensions.Contains(Path.GetExtension(f).ToLower())))
+                foreach (var file in Directory.GetFiles(SkinDir))
                 {
+                    var extension = Path.GetExtension(file).ToLower();
                     var image = window.FindName(Path.GetFileNameWithoutExtension(file)) as Image;
-                    if (image == null) continue;
+                    if (image == null || !ImageExtensions.Contains(extension)) continue;
                     image.Source = new BitmapImage(new Uri(file));
-                    if (Path.GetExtension(file).ToLower() == ".gif")
+                    if (extension == ".gif")
                         image.ToAnimatedImage();
                 }
             }
