@@ -37,12 +37,15 @@ namespace AnimeStartMenu.Tests
             Assert.Equal("修复", updater.RealeseNotes);
         }
 
-        [Fact]
-        public void DocumentWithoutUpdateRootIsNotAccepted()
+        [Theory]
+        [InlineData("<List><Version>2.1.0</Version></List>", "AsmUpdater:root == null")]
+        [InlineData("<html><body>404", "XmlException")]
+        [InlineData("<Update><Version>2.x.0</Version></Update>", "FormatException")]
+        public void BrokenUpdateDocumentIsLoggedAndNotAccepted(string xml, string logged)
         {
-            var updater = CheckLocal("<List><Version>2.1.0</Version></List>");
+            var updater = CheckLocal(xml);
 
-            Assert.True(SpinWait.SpinUntil(() => AsmDebug.LogStringBuilder.ToString().Contains("AsmUpdater:root == null"), 10000));
+            Assert.True(SpinWait.SpinUntil(() => AsmDebug.LogStringBuilder.ToString().Contains(logged), 10000));
             Assert.False(updater.IsCheckOk);
             Assert.Null(updater.NetVersion);
         }

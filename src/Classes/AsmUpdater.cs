@@ -35,31 +35,39 @@ namespace AnimeStartMenu.Classes
                         AsmDebug.Log(args.Error);
                         return;
                     }
-                    var xmd = new XmlDocument();
-                    xmd.XmlResolver = null;
-                    xmd.Load(args.Result);
-                    var root = xmd.SelectSingleNode("Update");
-                    if (root == null)
+                    try
                     {
-                        AsmDebug.Log("AsmUpdater:root == null");
-                        return;
+                        var xmd = new XmlDocument();
+                        xmd.XmlResolver = null;
+                        using (var stream = args.Result)
+                            xmd.Load(stream);
+                        var root = xmd.SelectSingleNode("Update");
+                        if (root == null)
+                        {
+                            AsmDebug.Log("AsmUpdater:root == null");
+                            return;
+                        }
+                        var version = root.SelectSingleNode("Version");
+                        if (version != null)
+                            this.NetVersion = new Version(version.InnerText);
+
+                        var realeseDate = root.SelectSingleNode("RealeseDate");
+                        if (realeseDate != null)
+                            this.RealeseDate = realeseDate.InnerText;
+
+                        var realeseUrl = root.SelectSingleNode("Url");
+                        if (realeseUrl != null)
+                            this.UpdateUrl = realeseUrl.InnerText;
+
+                        var realeseNotes = root.SelectSingleNode("RealeseNotes");
+                        if (realeseNotes != null)
+                            this.RealeseNotes = realeseNotes.InnerText;
+                        this.IsCheckOk = true;
                     }
-                    var version = root.SelectSingleNode("Version");
-                    if (version != null)
-                        this.NetVersion = new Version(version.InnerText);
-
-                    var realeseDate = root.SelectSingleNode("RealeseDate");
-                    if (realeseDate != null)
-                        this.RealeseDate = realeseDate.InnerText;
-
-                    var realeseUrl = root.SelectSingleNode("Url");
-                    if (realeseUrl != null)
-                        this.UpdateUrl = realeseUrl.InnerText;
-
-                    var realeseNotes = root.SelectSingleNode("RealeseNotes");
-                    if (realeseNotes != null)
-                        this.RealeseNotes = realeseNotes.InnerText;
-                    this.IsCheckOk = true;
+                    catch (Exception e)
+                    {
+                        AsmDebug.Log(e);
+                    }
                 };
                 Client.OpenReadAsync(new Uri(XmlUrl, UriKind.RelativeOrAbsolute));
             }
