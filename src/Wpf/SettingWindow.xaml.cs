@@ -47,10 +47,12 @@ namespace AnimeStartMenu.Wpf
             }
             else
             {
-                App.AsmUpdater.Client.OpenReadCompleted += delegate(object sender, OpenReadCompletedEventArgs args)
-                                                           {
-                                                               InitializeUpdateDisplay();
-                                                           };
+                OpenReadCompletedEventHandler onUpdateChecked = delegate(object sender, OpenReadCompletedEventArgs args)
+                                                                {
+                                                                    InitializeUpdateDisplay();
+                                                                };
+                App.AsmUpdater.Client.OpenReadCompleted += onUpdateChecked;
+                Closed += delegate { App.AsmUpdater.Client.OpenReadCompleted -= onUpdateChecked; };
             }
         }
 
@@ -124,6 +126,7 @@ namespace AnimeStartMenu.Wpf
 
             SkinApplyButton.Click += delegate
                                                       {
+                                                          if (SkinSelectionListBox.SelectedIndex < 0) return;
                                                           App.Settings.CurrentSkin = SkinList[SkinSelectionListBox.SelectedIndex];
                                                           UpdateApply();
                                                       };
@@ -146,7 +149,7 @@ namespace AnimeStartMenu.Wpf
                                                         App.Settings.ButtonMode =
                                                     Settings.ButtonModeEnum.Taskbar;
                                                     };
-            ModifySkinButton.Click += delegate { Process.Start("explorer", SkinList[SkinSelectionListBox.SelectedIndex].SkinDir); };
+            ModifySkinButton.Click += delegate { if (SkinSelectionListBox.SelectedIndex >= 0) Process.Start("explorer", SkinList[SkinSelectionListBox.SelectedIndex].SkinDir); };
         }
 
         private void InitializeUpdateDisplay()
@@ -212,39 +215,47 @@ namespace AnimeStartMenu.Wpf
                                                     AsmDebug.Log(args.Error);
                                                     return;
                                                 }
-                                                var xml = new XmlDocument();
-                                                xml.XmlResolver = null;
-                                                xml.Load(args.Result);
-                                                var listNode = xml.SelectSingleNode("List");
-                                                if (listNode == null) return;
-                                                if (listNode.ChildNodes.Count > 0) ThanksTabItem.Visibility = Visibility.Visible;
-
-                                                foreach (XmlNode node in listNode.ChildNodes)
+                                                try
                                                 {
-                                                    var thankPeopleControl = new ThankPeopleControl();
-                                                    foreach (XmlNode xmlNode in node.ChildNodes)
+                                                    var xml = new XmlDocument();
+                                                    xml.XmlResolver = null;
+                                                    using (var stream = args.Result)
+                                                        xml.Load(stream);
+                                                    var listNode = xml.SelectSingleNode("List");
+                                                    if (listNode == null) return;
+                                                    if (listNode.ChildNodes.Count > 0) ThanksTabItem.Visibility = Visibility.Visible;
+
+                                                    foreach (XmlNode node in listNode.ChildNodes)
                                                     {
-                                                        switch (xmlNode.Name)
+                                                        var thankPeopleControl = new ThankPeopleControl();
+                                                        foreach (XmlNode xmlNode in node.ChildNodes)
                                                         {
-                                                            case "Name":
-                                                                thankPeopleControl.NameText.Text = xmlNode.InnerText;
-                                                                thankPeopleControl.ItemButton.ToolTip = xmlNode.InnerText;
-                                                                break;
-                                                            case "Head":
-                                                                thankPeopleControl.HeadImage.Source =
-                                                                    new BitmapImage(new Uri(xmlNode.InnerText,
-                                                                                            UriKind.RelativeOrAbsolute));
-                                                                break;
-                                                            case "Link":
-                                                                if (IsWebLink(xmlNode.InnerText))
-                                                                    thankPeopleControl.LaunchUriAction.Path = xmlNode.InnerText;
-                                                                break;
-                                                            case "Note":
-                                                                thankPeopleControl.ItemButton.ToolTip += "：" + xmlNode.InnerText;
-                                                                break;
+                                                            switch (xmlNode.Name)
+                                                            {
+                                                                case "Name":
+                                                                    thankPeopleControl.NameText.Text = xmlNode.InnerText;
+                                                                    thankPeopleControl.ItemButton.ToolTip = xmlNode.InnerText;
+                                                                    break;
+                                                                case "Head":
+                                                                    thankPeopleControl.HeadImage.Source =
+                                                                        new BitmapImage(new Uri(xmlNode.InnerText,
+                                                                                                UriKind.RelativeOrAbsolute));
+                                                                    break;
+                                                                case "Link":
+                                                                    if (IsWebLink(xmlNode.InnerText))
+                                                                        thankPeopleControl.LaunchUriAction.Path = xmlNode.InnerText;
+                                                                    break;
+                                                                case "Note":
+                                                                    thankPeopleControl.ItemButton.ToolTip += "：" + xmlNode.InnerText;
+                                                                    break;
+                                                            }
                                                         }
+                                                        ThankListWrapPanel.Children.Add(thankPeopleControl);
                                                     }
-                                                    ThankListWrapPanel.Children.Add(thankPeopleControl);
+                                                }
+                                                catch (Exception e)
+                                                {
+                                                    AsmDebug.Log(e);
                                                 }
                                             };
                 client.OpenReadAsync(new Uri("http://thanks.example/thanklist.xml",
