@@ -250,15 +250,10 @@ namespace AnimeStartMenu.Wpf
             // starts at the tray's leading screen edge.
             if (hStartBtn != IntPtr.Zero)
                 User32.GetWindowRect(hStartBtn, out startBfakeRect);
-            // On Windows 7 the start rect is replaced by one running from the tray's left edge to
-            // x 50 over the tray's full height.
+            // On Windows 7 the start rect is the 54-pixel band at the tray's leading edge that
+            // UpdateEmbedState docks beside.
             if (SystemFunc.GetOs() == SystemFunc.Os.Win7)
-            {
-                startBfakeRect.left = trayRect.left;
-                startBfakeRect.right = 50;
-                startBfakeRect.top = trayRect.top;
-                startBfakeRect.bottom = trayRect.bottom;
-            }
+                startBfakeRect = GetWin7StartButtonFakeRect(hTrayWnd);
             switch (TaskBar.Position)
             {
                 case TaskBar.PositionEnum.Top:
@@ -362,9 +357,10 @@ namespace AnimeStartMenu.Wpf
                                     (floatSougouBarRect.right - floatSougouBarRect.left) -
                                     (trayNotifyRect.right - trayNotifyRect.left), trayRect.bottom - trayRect.top, true);
                                 // The orb's centre goes half its width past the start button and
-                                // at the tray's vertical middle, filling the gap just opened.
-                                SetWindowPosFromCenterPoint(new Point(startBfakeRect.right + Width / 2,
-                                    trayRect.top + (trayRect.bottom - trayRect.top) / 2));
+                                // at the tray's vertical middle, filling the gap just opened; the
+                                // pixel point is turned into device-independent units for Left and Top.
+                                SetWindowPosFromCenterPoint(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(startBfakeRect.right + Width / 2,
+                                    trayRect.top + (trayRect.bottom - trayRect.top) / 2)));
                             }
                             else
                                 User32.MoveWindow(hReBarWindow32, startBfakeRect.right - startBfakeRect.left,
@@ -388,9 +384,9 @@ namespace AnimeStartMenu.Wpf
                                     (trayNotifyRect.bottom - trayNotifyRect.top), true);
                                 // Centred across the tray's width and half the orb's height below
                                 // the start button.
-                                SetWindowPosFromCenterPoint(new Point(
+                                SetWindowPosFromCenterPoint(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(
                                     trayRect.left + (trayRect.right - trayRect.left) / 2,
-                                    startBfakeRect.bottom + Height / 2));
+                                    startBfakeRect.bottom + Height / 2)));
                             }
                             else
                                 User32.MoveWindow(hReBarWindow32, 0,
