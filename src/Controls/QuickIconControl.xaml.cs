@@ -185,7 +185,7 @@ namespace AnimeStartMenu.Controls
 
             try
             {
-                Process.Start("explorer.exe", "\"" + Qip.TargetPath + "\"");
+                Process.Start(new ProcessStartInfo(Qip.TargetPath, Qip.Arguments) {WorkingDirectory = Qip.WorkingDirectory});
             }
             // If the process can not be started 
             catch (Exception)
