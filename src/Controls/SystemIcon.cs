@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -35,6 +36,9 @@ namespace AnimeStartMenu.Controls
         [DllImport("shell32.dll", EntryPoint = "ExtractIconEx")]
         public static extern int ExtractIconEx(string lpszFile, int niconIndex, IntPtr[] phiconLarge, IntPtr[] phiconSmall, int nIcons);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public static BitmapSource ExtractIconFromDll(string dllPath, int index)
         {
             int iconCountOfOfTheDll = ExtractIconEx(dllPath, -1, null, null, 0);
@@ -47,6 +51,8 @@ namespace AnimeStartMenu.Controls
             AsmDebug.Log(string.Format("ExtractIconFromDll Count:{0} File:{1}", iconCountOfOfTheDll, Path.GetFileName(dllPath)));
 
             BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHIcon(iconIntPtrArray[index], new Int32Rect(0, 0, 32, 32), BitmapSizeOptions.FromWidthAndHeight(48, 48));
+            foreach (var handle in iconIntPtrArray.Concat(iconIntPtrSmallArray))
+                DestroyIcon(handle);
             return bitmapSource;
         }
     }
