@@ -25,7 +25,8 @@ namespace AnimeStartMenu.Classes
             {
                 // Any path the shell cannot parse or thumbnail ends in the catch, which logs the
                 // message and returns null, so callers must handle a null icon.
-                icon = ShellObject.FromParsingName(target).Thumbnail.GetBitmapSource(new System.Windows.Size(size, size));
+                using (var shellObject = ShellObject.FromParsingName(target))
+                    icon = shellObject.Thumbnail.GetBitmapSource(new System.Windows.Size(size, size));
             }
             catch (Exception e)
             {

@@ -21,20 +21,23 @@ namespace AnimeStartMenu.Classes
         /// <param name="filePath">序列化文件地址</param>
         public static void ObjectSerializable(object obj, string filePath)
         {
-            // FileMode.Create truncates an existing file first, so a serialization failure leaves
-            // it empty or partly written.
-            using (var fileStream = new FileStream(filePath, FileMode.Create))
+            // The object is serialized in memory first, so a serialization failure leaves an
+            // existing file as it was.
+            using (var memoryStream = new MemoryStream())
             {
                 var formatter = new BinaryFormatter();
                 try
                 {
-                    formatter.Serialize(fileStream, obj);
+                    formatter.Serialize(memoryStream, obj);
                 }
                 catch (Exception e)
                 {
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                        System.Diagnostics.Debugger.Break();
                     AsmDebug.Log("序列化是出错！" + e);
+                    return;
                 }
+                File.WriteAllBytes(filePath, memoryStream.ToArray());
             }
         }
 

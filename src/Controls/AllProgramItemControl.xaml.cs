@@ -96,7 +96,7 @@ namespace AnimeStartMenu.Controls
                     });
                 else
                 {
-                    children.OfType<AllProgramItemControl>().Where(ctrl => ctrl.ItemName == info.Name).ToList().ForEach(ctrl => ctrl.TargetPaths.Add(info.FullName));
+                    children.OfType<AllProgramItemControl>().Where(ctrl => string.Equals(ctrl.ItemName, info.Name, System.StringComparison.CurrentCultureIgnoreCase)).ToList().ForEach(ctrl => ctrl.TargetPaths.Add(info.FullName));
                 }
             });
             paths.SelectMany(path => new DirectoryInfo(path).GetDirectories()).OrderBy(info => info.Name).ToList().ForEach(info =>

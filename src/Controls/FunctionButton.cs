@@ -38,8 +38,8 @@ namespace AnimeStartMenu.Controls
             Click          += (sender, args) => ContextMenu.IsOpen = true;
             MouseEnter     += OnMouseEnter;
             MouseLeave     += OnMouseLeave;
-            MouseLeftButtonDown += OnMouseLeftButtonDown;
-            MouseLeftButtonUp += OnMouseLeftButtonUp;
+            PreviewMouseLeftButtonDown += OnMouseLeftButtonDown;
+            PreviewMouseLeftButtonUp += OnMouseLeftButtonUp;
         }
 
         private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs mouseButtonEventArgs)

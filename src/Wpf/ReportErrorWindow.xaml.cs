@@ -79,6 +79,8 @@ namespace AnimeStartMenu.Wpf
             // failure the error is shown and the button re-enabled for a retry.
             client.SendCompleted += (o, ev) =>
                 {
+                    message.Dispose();
+                    client.Dispose();
                     if (ev.Error == null)
                         MessageBox.Show("异常信息发送成功，谢谢你的反馈，您的支持是我继续努力的动力");
                     else
@@ -96,9 +98,10 @@ namespace AnimeStartMenu.Wpf
        
         public string GetSystemInformationString()
         {
-            var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
+            object winName;
             // ProductName falls back to an empty value when the key cannot be opened.
-            object winName = registryKey == null ? string.Empty : registryKey.GetValue("ProductName");
+            using (var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+                winName = registryKey == null ? string.Empty : registryKey.GetValue("ProductName");
             // ProgramFiles(x86) exists on 64-bit Windows even for 32-bit processes, so this
             // reports the system's bitness rather than the process's.
             string x64Prefix = Environment.GetEnvironmentVariable("ProgramFiles(x86)") != null ? "64Bit" : "32Bit";
