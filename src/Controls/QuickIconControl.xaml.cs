@@ -1,5 +1,3 @@
-using System.Windows.Markup;
-
 namespace AnimeStartMenu.Controls
 {
     using AnimeStartMenu.Debug;
@@ -7,30 +5,18 @@ namespace AnimeStartMenu.Controls
     using IWshRuntimeLibrary;
     using Microsoft.WindowsAPICodePack.Shell;
     using System;
-    using System.CodeDom.Compiler;
-    using System.ComponentModel;
     using System.Diagnostics;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Interop;
-    using System.Windows.Shapes;
     using System.IO;
     using File = System.IO.File;
     using Path = System.IO.Path;
 
-    public class QuickIconControl : UserControl, IComponentConnector
+    public partial class QuickIconControl : UserControl
     {
         private Point _cursorPoint;
-        internal QuickIconControl UserControl;
-        internal Grid LayoutRoot;
-        internal Rectangle InsertHelperRectangle;
-        internal Button MainButton;
-        internal StackPanel MainStackPanel;
-        internal Viewbox viewbox;
-        internal Image IconImage;
-        internal TextBlock FileNameText;
-        private bool _contentLoaded;
 
         private QuickIconProperties _qip;
 
@@ -191,52 +177,6 @@ namespace AnimeStartMenu.Controls
             catch (Exception)
             {
                 MessageBox.Show(Qip.TargetPath + "启动失败");
-            }
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-                return;
-            this._contentLoaded = true;
-            Uri resourceLocater = new Uri("/AnimeStartMenu;component/controls/quickiconcontrol.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
-        }
-
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.UserControl = (QuickIconControl) target;
-                    break;
-                case 2:
-                    this.LayoutRoot = (Grid) target;
-                    break;
-                case 3:
-                    this.InsertHelperRectangle = (Rectangle) target;
-                    break;
-                case 4:
-                    this.MainButton = (Button) target;
-                    break;
-                case 5:
-                    this.MainStackPanel = (StackPanel) target;
-                    break;
-                case 6:
-                    this.viewbox = (Viewbox) target;
-                    break;
-                case 7:
-                    this.IconImage = (Image) target;
-                    break;
-                case 8:
-                    this.FileNameText = (TextBlock) target;
-                    break;
-                default:
-                    this._contentLoaded = true;
-                    break;
             }
         }
     }
