@@ -56,28 +56,16 @@ namespace AnimeStartMenu.Classes
         }
         public static string ThisAppSettingFile
         {
-            get
-            {
-                string tpath = Path.Combine(ThisAppDataDir, "Setting.xml");
-                return tpath;
-            }
+            get { return Path.Combine(ThisAppDataDir, "Setting.xml"); }
         }
         public static string ThisAppLogFile
         {
-            get
-            {
-                string tpath = Path.Combine(ThisAppDataDir, "Log.txt");
-                return tpath;
-            }
+            get { return Path.Combine(ThisAppDataDir, "Log.txt"); }
         }
 
         public static string ThisAppQuickIconSettingFile
         {
-            get
-            {
-                string tpath = Path.Combine(ThisAppDataDir, "QuickIconSetting.dat");
-                return tpath;
-            }
+            get { return Path.Combine(ThisAppDataDir, "QuickIconSetting.dat"); }
         }
         /// <summary>
         /// Like ThisAppDataDir, creates the Skin folder on demand.

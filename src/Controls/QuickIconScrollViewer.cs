@@ -43,9 +43,8 @@ namespace AnimeStartMenu.Controls
 
             foreach (var ico in SystemIcon.DefaultIcons.Values)
             {
-                var icoCopy = ico;
-                var item    = new MenuItem {Header = icoCopy.DisplayName};
-                item.Click += (sd, args) => QuickIconWrapPanel.Children.Add(new QuickIconControl(icoCopy));
+                var item    = new MenuItem {Header = ico.DisplayName};
+                item.Click += (sd, args) => QuickIconWrapPanel.Children.Add(new QuickIconControl(ico));
                 addSystemIcon.Items.Add(item);
             }
             ContextMenu.Items.Add(addSystemIcon);
