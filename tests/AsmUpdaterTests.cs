@@ -32,9 +32,9 @@ namespace AnimeStartMenu.Tests
 
             Assert.True(SpinWait.SpinUntil(() => updater.IsCheckOk, 10000));
             Assert.Equal(new Version(2, 1, 0), updater.NetVersion);
-            Assert.Equal("2026-12-01", updater.RealeseDate);
+            Assert.Equal("2026-12-01", updater.ReleaseDate);
             Assert.Equal("http://localhost/asm.zip", updater.UpdateUrl);
-            Assert.Equal("修复", updater.RealeseNotes);
+            Assert.Equal("修复", updater.ReleaseNotes);
         }
 
         [Theory]

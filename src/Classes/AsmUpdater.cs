@@ -11,8 +11,8 @@ namespace AnimeStartMenu.Classes
         public WebClient   Client;
         private Version _netVersion;
         private string  _updateUrl;
-        private string  _realeseDate;
-        private string  _realeseNotes;
+        private string  _releaseDate;
+        private string  _releaseNotes;
         private bool    _isCheckOk;
 
         private enum UpdateStatesEnum { None = 0, Normal = 1, Important }
@@ -20,8 +20,8 @@ namespace AnimeStartMenu.Classes
         public string  XmlUrl       { get { return Environment.GetEnvironmentVariable("UPDATE_XML_URL") ?? @"http://updates.example/update.xml"; } }
         public Version NetVersion   { get { return _netVersion; }   set { _netVersion = value; } }
         public string  UpdateUrl    { get { return _updateUrl; }    set { _updateUrl = value; } }
-        public string  RealeseDate  { get { return _realeseDate; }  set { _realeseDate = value; } }
-        public string  RealeseNotes { get { return _realeseNotes; } set { _realeseNotes = value; } }
+        public string  ReleaseDate  { get { return _releaseDate; }  set { _releaseDate = value; } }
+        public string  ReleaseNotes { get { return _releaseNotes; } set { _releaseNotes = value; } }
         public bool    IsCheckOk    { get { return _isCheckOk; }    private set { _isCheckOk = value; } }
 
         public void CheckAsync()
@@ -51,17 +51,17 @@ namespace AnimeStartMenu.Classes
                         if (version != null)
                             this.NetVersion = new Version(version.InnerText);
 
-                        var realeseDate = root.SelectSingleNode("RealeseDate");
-                        if (realeseDate != null)
-                            this.RealeseDate = realeseDate.InnerText;
+                        var releaseDate = root.SelectSingleNode("RealeseDate");
+                        if (releaseDate != null)
+                            this.ReleaseDate = releaseDate.InnerText;
 
-                        var realeseUrl = root.SelectSingleNode("Url");
-                        if (realeseUrl != null)
-                            this.UpdateUrl = realeseUrl.InnerText;
+                        var updateUrl = root.SelectSingleNode("Url");
+                        if (updateUrl != null)
+                            this.UpdateUrl = updateUrl.InnerText;
 
-                        var realeseNotes = root.SelectSingleNode("RealeseNotes");
-                        if (realeseNotes != null)
-                            this.RealeseNotes = realeseNotes.InnerText;
+                        var releaseNotes = root.SelectSingleNode("RealeseNotes");
+                        if (releaseNotes != null)
+                            this.ReleaseNotes = releaseNotes.InnerText;
                         this.IsCheckOk = true;
                     }
                     catch (Exception e)

@@ -10,7 +10,7 @@ namespace AnimeStartMenu.Classes
         {
             public string Name { get; set; }
             public string FileName { get; set; }
-            public string Meaasge { get; set; }
+            public string Message { get; set; }
         }
 
         public static void LoadFromXaml(string xamlName)

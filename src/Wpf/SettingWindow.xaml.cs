@@ -58,8 +58,8 @@ namespace AnimeStartMenu.Wpf
 
         private void InitializeLanguage()
         {
-            LaguageComboBox.Items.Add(new ComboBoxItem {Name = "(Auto)"});
-            LaguageComboBox.SelectedIndex = 0;
+            LanguageComboBox.Items.Add(new ComboBoxItem {Name = "(Auto)"});
+            LanguageComboBox.SelectedIndex = 0;
 
             foreach (var file in new DirectoryInfo(Path.Combine(Paths.ThisAppDir, "Assets\\Language")).GetFiles().Where(file => Path.GetExtension(file.FullName).ToLower() == ".xaml"))
             {
@@ -73,20 +73,20 @@ namespace AnimeStartMenu.Wpf
                
                 if(resourceDictionary!= null)
                 {
-                    LaguageComboBox.Items.Add(new ComboBoxItem
+                    LanguageComboBox.Items.Add(new ComboBoxItem
                     {
                         Name = (string)resourceDictionary["LangOrgName"],
                         FileName = name,
-                        Meaasge = (string)resourceDictionary["LangSettingLanguangeRestartMessage"]
+                        Message = (string)resourceDictionary["LangSettingLanguangeRestartMessage"]
                     });
                 }
-                if (App.Settings.Language == name) LaguageComboBox.SelectedIndex = LaguageComboBox.Items.Count - 1;
+                if (App.Settings.Language == name) LanguageComboBox.SelectedIndex = LanguageComboBox.Items.Count - 1;
             }
 
-            LaguageComboBox.SelectionChanged += delegate(object sender, SelectionChangedEventArgs args)
+            LanguageComboBox.SelectionChanged += delegate(object sender, SelectionChangedEventArgs args)
                                           {
-                                              LaguageNeedRestartTextBlock.Text = ((ComboBoxItem) LaguageComboBox.SelectedItem).Meaasge;
-                                              App.Settings.Language = ((ComboBoxItem) LaguageComboBox.SelectedItem).FileName;
+                                              LanguageNeedRestartTextBlock.Text = ((ComboBoxItem) LanguageComboBox.SelectedItem).Message;
+                                              App.Settings.Language = ((ComboBoxItem) LanguageComboBox.SelectedItem).FileName;
                                           };
         }
 
@@ -163,12 +163,12 @@ namespace AnimeStartMenu.Wpf
                 AboutTabHeaderIconControl.ToolTip = "有新版本";
             }
 
-            UpdateButtonText.Text += string.Format("\r\n发布日期：{0}", updater.RealeseDate);
+            UpdateButtonText.Text += string.Format("\r\n发布日期：{0}", updater.ReleaseDate);
 
 
             if (IsWebLink(updater.UpdateUrl))
                 UpdateButtonUriAction.Path = updater.UpdateUrl;
-            UpdateButton.ToolTip = updater.RealeseNotes;
+            UpdateButton.ToolTip = updater.ReleaseNotes;
         }
 
         private static bool IsWebLink(string value)
