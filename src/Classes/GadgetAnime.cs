@@ -19,7 +19,7 @@ namespace AnimeStartMenu.Classes
         public static Storyboard Rotate(FrameworkElement element, TimeSpan duration, bool clockWise)
         {
             var storyboard = new Storyboard {RepeatBehavior = RepeatBehavior.Forever};
-            var firstA = new DoubleAnimationUsingKeyFrames
+            var animation = new DoubleAnimationUsingKeyFrames
                 {
                     KeyFrames =
                         {
@@ -33,11 +33,11 @@ namespace AnimeStartMenu.Classes
             // the two properties passed.
             element.RenderTransform = new RotateTransform();
             element.RenderTransformOrigin = new Point(0.5, 0.5);
-            Storyboard.SetTargetProperty(firstA,
+            Storyboard.SetTargetProperty(animation,
                 new PropertyPath("(0).(1)", UIElement.RenderTransformProperty,
                     RotateTransform.AngleProperty));
-            Storyboard.SetTarget(firstA, element);
-            storyboard.Children.Add(firstA);
+            Storyboard.SetTarget(animation, element);
+            storyboard.Children.Add(animation);
             return storyboard;
         }
 
@@ -50,7 +50,7 @@ namespace AnimeStartMenu.Classes
         {
             var storyboard = new Storyboard {RepeatBehavior = RepeatBehavior.Forever};
             TimeSpan total = TimeSpan.FromSeconds(0);
-            var firstA = new DoubleAnimationUsingKeyFrames
+            var animation = new DoubleAnimationUsingKeyFrames
                 {
                     KeyFrames =
                         {
@@ -68,9 +68,9 @@ namespace AnimeStartMenu.Classes
                             new EasingDoubleKeyFrame {KeyTime = AddTime(ref total, invisibleTime), Value = 0}
                         }
                 };
-            Storyboard.SetTargetProperty(firstA, new PropertyPath(UIElement.OpacityProperty));
-            Storyboard.SetTarget(firstA, element);
-            storyboard.Children.Add(firstA);
+            Storyboard.SetTargetProperty(animation, new PropertyPath(UIElement.OpacityProperty));
+            Storyboard.SetTarget(animation, element);
+            storyboard.Children.Add(animation);
             return storyboard;
         }
 
@@ -78,10 +78,10 @@ namespace AnimeStartMenu.Classes
         /// Advances the running total by ref and returns it, so the keyframe initializers,
         /// evaluated in order, each receive a cumulative time.
         /// </summary>
-        private static TimeSpan AddTime(ref TimeSpan org, TimeSpan add)
+        private static TimeSpan AddTime(ref TimeSpan total, TimeSpan add)
         {
-            org = org + add;
-            return org;
+            total = total + add;
+            return total;
         }
     }
 }

@@ -79,18 +79,18 @@ namespace AnimeStartMenu.Controls
         private void InitializeContextMenu()
         {
             var reboot = new MenuItem {Header = "重启"};
-            var shutDow = new MenuItem { Header = "关机" };
+            var shutDown = new MenuItem { Header = "关机" };
             var suspend = new MenuItem { Header = "待机" };
-            var hiber = new MenuItem { Header = "休眠" };
+            var hibernate = new MenuItem { Header = "休眠" };
             var logoff = new MenuItem { Header = "注销" };
 
             reboot.Click  += (sender, args) => PowerControl.ExitWindows(RestartOptions.Reboot, false);
-            shutDow.Click += (sender, args) => PowerControl.ExitWindows(RestartOptions.ShutDown, false);
+            shutDown.Click += (sender, args) => PowerControl.ExitWindows(RestartOptions.ShutDown, false);
             suspend.Click += (sender, args) => PowerControl.ExitWindows(RestartOptions.Suspend, false);
-            hiber.Click   += (sender, args) => PowerControl.ExitWindows(RestartOptions.Hibernate, false);
+            hibernate.Click += (sender, args) => PowerControl.ExitWindows(RestartOptions.Hibernate, false);
             logoff.Click  += (sender, args) => PowerControl.ExitWindows(RestartOptions.LogOff, false);
 
-            ContextMenu.Items.AddMany(reboot, shutDow, suspend, hiber, logoff);
+            ContextMenu.Items.AddMany(reboot, shutDown, suspend, hibernate, logoff);
         }
     }
 }

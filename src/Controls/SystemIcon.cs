@@ -41,14 +41,14 @@ namespace AnimeStartMenu.Controls
 
         public static BitmapSource ExtractIconFromDll(string dllPath, int index)
         {
-            int iconCountOfOfTheDll = ExtractIconEx(dllPath, -1, null, null, 0);
+            int iconCount = ExtractIconEx(dllPath, -1, null, null, 0);
 
-            IntPtr[] iconIntPtrArray = new IntPtr[iconCountOfOfTheDll];
-            IntPtr[] iconIntPtrSmallArray = new IntPtr[iconCountOfOfTheDll];
+            IntPtr[] iconIntPtrArray = new IntPtr[iconCount];
+            IntPtr[] iconIntPtrSmallArray = new IntPtr[iconCount];
 
-            ExtractIconEx(dllPath, 0, iconIntPtrArray, iconIntPtrSmallArray, iconCountOfOfTheDll);
+            ExtractIconEx(dllPath, 0, iconIntPtrArray, iconIntPtrSmallArray, iconCount);
 
-            AsmDebug.Log(string.Format("ExtractIconFromDll Count:{0} File:{1}", iconCountOfOfTheDll, Path.GetFileName(dllPath)));
+            AsmDebug.Log(string.Format("ExtractIconFromDll Count:{0} File:{1}", iconCount, Path.GetFileName(dllPath)));
 
             BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHIcon(iconIntPtrArray[index], new Int32Rect(0, 0, 32, 32), BitmapSizeOptions.FromWidthAndHeight(48, 48));
             foreach (var handle in iconIntPtrArray.Concat(iconIntPtrSmallArray))

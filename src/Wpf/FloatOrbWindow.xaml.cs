@@ -151,11 +151,11 @@ namespace AnimeStartMenu.Wpf
         {
             // When the taskbar is not found this rect is empty at the origin, so the strict
             // comparisons below never hold and the result is false.
-            var isEmbedRect = GetEmbedInductionRect();
+            var inductionRect = GetEmbedInductionRect();
             POINT mousePos;
             User32.GetCursorPos(out mousePos);
-            return (mousePos.x > isEmbedRect.Left && mousePos.x < isEmbedRect.Right &&
-                    mousePos.y > isEmbedRect.Top && mousePos.y < isEmbedRect.Bottom);
+            return (mousePos.x > inductionRect.Left && mousePos.x < inductionRect.Right &&
+                    mousePos.y > inductionRect.Top && mousePos.y < inductionRect.Bottom);
         }
 
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
@@ -245,25 +245,25 @@ namespace AnimeStartMenu.Wpf
 
             RECT trayRect;
             User32.GetWindowRect(hTrayWnd, out trayRect);
-            RECT startBfakeRect = new RECT();
+            RECT startButtonRect = new RECT();
             // When no start button child is found the rect stays all zero, so the induction rect
             // starts at the tray's leading screen edge.
             if (hStartBtn != IntPtr.Zero)
-                User32.GetWindowRect(hStartBtn, out startBfakeRect);
+                User32.GetWindowRect(hStartBtn, out startButtonRect);
             // On Windows 7 the start rect is the 54-pixel band at the tray's leading edge that
             // UpdateEmbedState docks beside.
             if (SystemFunc.GetOs() == SystemFunc.Os.Win7)
-                startBfakeRect = GetWin7StartButtonFakeRect(hTrayWnd);
+                startButtonRect = GetWin7StartButtonFakeRect(hTrayWnd);
             switch (TaskBar.Position)
             {
                 case TaskBar.PositionEnum.Top:
                 case TaskBar.PositionEnum.Botton:
-                    ret.Location = new Point(startBfakeRect.right, trayRect.top);
+                    ret.Location = new Point(startButtonRect.right, trayRect.top);
                     ret.Size = new System.Windows.Size(Width, Height);
                     break;
                 case TaskBar.PositionEnum.Left:
                 case TaskBar.PositionEnum.Right:
-                    ret.Location = new Point(trayRect.left, startBfakeRect.bottom);
+                    ret.Location = new Point(trayRect.left, startButtonRect.bottom);
                     ret.Size = new System.Windows.Size(Width, Height);
                     break;
             }
@@ -319,9 +319,9 @@ namespace AnimeStartMenu.Wpf
             RECT trayRect;
             User32.GetWindowRect(hTrayWnd, out trayRect);
             Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            RECT startBfakeRect = new RECT();
+            RECT startButtonRect = new RECT();
             if (hStartBtn != IntPtr.Zero)
-                User32.GetWindowRect(hStartBtn, out startBfakeRect);
+                User32.GetWindowRect(hStartBtn, out startButtonRect);
             RECT trayNotifyRect = new RECT();
             if (hTrayNotifyWnd != IntPtr.Zero)
                 User32.GetWindowRect(hTrayNotifyWnd, out trayNotifyRect);
@@ -332,7 +332,7 @@ namespace AnimeStartMenu.Wpf
             {
                 // On Windows 7 the start rect always comes from GetWin7StartButtonFakeRect,
                 // whether or not a start button window was found.
-                startBfakeRect = GetWin7StartButtonFakeRect(hTrayWnd);
+                startButtonRect = GetWin7StartButtonFakeRect(hTrayWnd);
             }
             switch (SystemFunc.GetOs())
             {
@@ -351,21 +351,21 @@ namespace AnimeStartMenu.Wpf
                                 // width. Example: screen 1920, start width 54, orb width 60,
                                 // notify width 200 and no language bar give x 114 and width
                                 // 1920-54-60-0-200 = 1606.
-                                User32.MoveWindow(hReBarWindow32, startBfakeRect.right - startBfakeRect.left + (int)Width,
+                                User32.MoveWindow(hReBarWindow32, startButtonRect.right - startButtonRect.left + (int)Width,
                                     0,
-                                    totalWidth - (startBfakeRect.right - startBfakeRect.left) - (int)Width -
+                                    totalWidth - (startButtonRect.right - startButtonRect.left) - (int)Width -
                                     (floatSougouBarRect.right - floatSougouBarRect.left) -
                                     (trayNotifyRect.right - trayNotifyRect.left), trayRect.bottom - trayRect.top, true);
                                 // The orb's centre goes half its width past the start button and
                                 // at the tray's vertical middle, filling the gap just opened; the
                                 // pixel point is turned into device-independent units for Left and Top.
-                                SetWindowPosFromCenterPoint(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(startBfakeRect.right + Width / 2,
+                                SetWindowPosFromCenterPoint(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(startButtonRect.right + Width / 2,
                                     trayRect.top + (trayRect.bottom - trayRect.top) / 2)));
                             }
                             else
-                                User32.MoveWindow(hReBarWindow32, startBfakeRect.right - startBfakeRect.left,
+                                User32.MoveWindow(hReBarWindow32, startButtonRect.right - startButtonRect.left,
                                     0,
-                                    totalWidth - (startBfakeRect.right - startBfakeRect.left) -
+                                    totalWidth - (startButtonRect.right - startButtonRect.left) -
                                     (floatSougouBarRect.right - floatSougouBarRect.left) -
                                     (trayNotifyRect.right - trayNotifyRect.left), trayRect.bottom - trayRect.top, true);
                             break;
@@ -377,22 +377,22 @@ namespace AnimeStartMenu.Wpf
                             if (isEmbed)
                             {
                                 User32.MoveWindow(hReBarWindow32, 0,
-                                    startBfakeRect.bottom - startBfakeRect.top + (int)Height,
+                                    startButtonRect.bottom - startButtonRect.top + (int)Height,
                                     trayRect.right - trayRect.left,
-                                    totalHeight - (startBfakeRect.bottom - startBfakeRect.top) - (int)Height -
+                                    totalHeight - (startButtonRect.bottom - startButtonRect.top) - (int)Height -
                                     (floatSougouBarRect.bottom - floatSougouBarRect.top) -
                                     (trayNotifyRect.bottom - trayNotifyRect.top), true);
                                 // Centred across the tray's width and half the orb's height below
                                 // the start button.
                                 SetWindowPosFromCenterPoint(PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(new Point(
                                     trayRect.left + (trayRect.right - trayRect.left) / 2,
-                                    startBfakeRect.bottom + Height / 2)));
+                                    startButtonRect.bottom + Height / 2)));
                             }
                             else
                                 User32.MoveWindow(hReBarWindow32, 0,
-                                    startBfakeRect.bottom - startBfakeRect.top,
+                                    startButtonRect.bottom - startButtonRect.top,
                                     trayRect.right - trayRect.left,
-                                    totalHeight - (startBfakeRect.bottom - startBfakeRect.top) -
+                                    totalHeight - (startButtonRect.bottom - startButtonRect.top) -
                                     (floatSougouBarRect.bottom - floatSougouBarRect.top) -
                                     (trayNotifyRect.bottom - trayNotifyRect.top), true);
                             break;

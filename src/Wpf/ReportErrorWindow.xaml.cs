@@ -104,9 +104,9 @@ namespace AnimeStartMenu.Wpf
                 winName = registryKey == null ? string.Empty : registryKey.GetValue("ProductName");
             // ProgramFiles(x86) exists on 64-bit Windows even for 32-bit processes, so this
             // reports the system's bitness rather than the process's.
-            string x64Prefix = Environment.GetEnvironmentVariable("ProgramFiles(x86)") != null ? "64Bit" : "32Bit";
+            string bitness = Environment.GetEnvironmentVariable("ProgramFiles(x86)") != null ? "64Bit" : "32Bit";
             var winVersion = Environment.OSVersion.Version;
-            return string.Format("系统:{0} {1} {2}", winName, x64Prefix, winVersion);
+            return string.Format("系统:{0} {1} {2}", winName, bitness, winVersion);
         }
 
     }
